@@ -272,7 +272,7 @@ namespace Welririx.Core.Application
 			foreach (Control c in All(page))
 			{
 				string value;
-				if (!Describe(c, out value)) continue;
+				if (!c.Visible || !Describe(c, out value)) continue;
 				if (c is EditBox || c is Label || c is DropDownBox || c is RadioButtonArray) m_Bound.Controls[c.ID] = Value(c);
 				m_Controls.Add((c.ID ?? "button") + " (" + c.GetType().Name + ")" + value);
 				string handler = c is Welririx.UI.Web.Controls.Button ? ((Welririx.UI.Web.Controls.Button)c).Handler : c is Tree ? ((Tree)c).Handler : null;
