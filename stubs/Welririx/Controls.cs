@@ -190,7 +190,7 @@ namespace Welririx.UI.Web.Controls
 	[Serializable]
 	public class TreeSelectionState
 	{
-		public string ActionNodeId { get; set; }
+		public string ActionNodeId { get; set; } = "";
 		public readonly List<TreeNodeWeb> Nodes = new List<TreeNodeWeb>();
 		public TreeNodeWeb RootNode = new TreeNodeWeb("Root", "");
 		public bool ShowRootNode = true;

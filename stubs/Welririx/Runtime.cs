@@ -66,6 +66,7 @@ namespace Welririx.Core.Application
 		private string m_Html = "";
 		private Action<VisualApplet> m_Action;
 		private VisualApplet m_Bound;
+		private AppletWindow m_Rendered;
 
 		public AgencyRuntime() { Current = this; }
 
@@ -196,8 +197,9 @@ namespace Welririx.Core.Application
 				for (int i = 0; i < 10; i++)
 				{
 					VisualApplet top = Top(false);
-					if (top == null || top.Windows[top.Windows.Count - 1].Loaded) break;
-					Request(null);
+					AppletWindow window = top == null ? null : top.Windows[top.Windows.Count - 1];
+					if (window == null || window.Loaded && window == m_Rendered) break;
+					Request(window.Loaded ? a => { } : (Action<VisualApplet>)null);
 				}
 			}
 			catch (Exception e)
@@ -231,6 +233,7 @@ namespace Welririx.Core.Application
 			HttpRuntime.ProcessRequest(worker);
 			worker.Done.WaitOne();
 			m_Html = output.ToString();
+			m_Rendered = window;
 			if (worker.Status >= 400) Show("HTTP " + worker.Status, new Result(90000 + worker.Status, ResultSeverity.Error, Regex.Match(m_Html, "<title>(.*?)</title>", RegexOptions.Singleline).Groups[1].Value));
 			if (action == null && window.Url == url) window.Loaded = true;
 		}
