@@ -246,8 +246,9 @@ namespace Welririx.Core.Application
 			foreach (KeyValuePair<string, object> value in m_Bound.Controls)
 			{
 				if (value.Value is GridState) HttpContext.Current.Session[((GridState)value.Value).GetGridStateSessionKey()] = value.Value;
-				Control c = page.FindControl(value.Key);
-				if (c != null) SetValue(c, value.Value);
+				string id = value.Key.StartsWith(page.Request.Path + "#") ? value.Key.Substring(page.Request.Path.Length + 1) : value.Key;
+				Control c = page.FindControl(id);
+				if (c != null && c.ID == id && (c is Label) == (id != value.Key)) SetValue(c, value.Value);
 			}
 		}
 
@@ -276,7 +277,8 @@ namespace Welririx.Core.Application
 			{
 				string value;
 				if (!c.Visible || !Describe(c, out value)) continue;
-				if (c is EditBox || c is Label || c is DropDownBox || c is RadioButtonArray) m_Bound.Controls[c.ID] = Value(c);
+				if (c is EditBox || c is DropDownBox || c is RadioButtonArray) m_Bound.Controls[c.ID] = Value(c);
+				if (c is Label) m_Bound.Controls[page.Request.Path + "#" + c.ID] = Value(c);
 				m_Controls.Add((c.ID ?? "button") + " (" + c.GetType().Name + ")" + value);
 				string handler = c is Welririx.UI.Web.Controls.Button ? ((Welririx.UI.Web.Controls.Button)c).Handler : c is Tree ? ((Tree)c).Handler : null;
 				if (handler != null) m_Handlers.Add(handler);
