@@ -329,7 +329,8 @@ namespace Welririx.Core.Application
 			if (c is EditBox || c is Label || c is RadioButtonArray || c is DropDownBox) text = " = " + Value(c);
 			else if (c is Welririx.UI.Web.Controls.Button) text = " \"" + ((Welririx.UI.Web.Controls.Button)c).Text + "\" -> " + ((Welririx.UI.Web.Controls.Button)c).Handler;
 			else if (c is Tree) text = " -> " + ((Tree)c).Handler;
-			else if (c is Grid || c is UserControlContainer) text = "";
+			else if (c is UserControlContainer) text = c.Controls.Count == 1 && c.Controls[0] is UserControl ? " shows " + ((UserControl)c.Controls[0]).AppRelativeVirtualPath : "";
+			else if (c is Grid) text = "";
 			return text != null;
 		}
 
