@@ -4,6 +4,7 @@ set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build AgencyUtils.slnx -nologo -v q || exit 1
 export MONO_IOMAP=all
+rm -rf "${TMPDIR:-/tmp}"/agency-*   # the web roots of earlier test runs
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/AgencyUtils.Tests.dll -noshadow -parallel none | tee tests/bin/xunit.log
 status=${PIPESTATUS[0]}
