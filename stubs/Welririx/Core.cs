@@ -22,7 +22,6 @@ namespace Welririx.Core
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
-		public string Owner { get; private set; }
 		[NonSerialized] private Exception m_Exception;
 		public Exception Exception { get { return m_Exception; } }
 
@@ -38,10 +37,7 @@ namespace Welririx.Core
 			m_Exception = e;
 		}
 
-		public Result(object owner, long code, ResultSeverity severity, string message) : this(code, severity, message)
-		{
-			Owner = owner == null ? null : owner.GetType().FullName;
-		}
+		public Result(object owner, long code, ResultSeverity severity, string message) : this(code, severity, message) { }
 
 		public bool IsSuccess { get { return Severity == 0; } }
 		public bool IsNoDataFound { get { return IsSuccess && Code == 1; } }
