@@ -277,8 +277,7 @@ namespace Welririx.Core.Application
 			{
 				string value;
 				if (!c.Visible || !Describe(c, out value)) continue;
-				if (c is EditBox || c is DropDownBox || c is RadioButtonArray) m_Bound.Controls[c.ID] = Value(c);
-				if (c is Label) m_Bound.Controls[page.Request.Path + "#" + c.ID] = Value(c);
+				if (IsValue(c)) m_Bound.Controls[(c is Label ? page.Request.Path + "#" : "") + c.ID] = Value(c);
 				m_Controls.Add((c.ID ?? "button") + " (" + c.GetType().Name + ")" + value);
 				string handler = c is Welririx.UI.Web.Controls.Button ? ((Welririx.UI.Web.Controls.Button)c).Handler : c is Tree ? ((Tree)c).Handler : null;
 				if (handler != null) m_Handlers.Add(handler);
@@ -303,14 +302,18 @@ namespace Welririx.Core.Application
 
 		#region Controls
 
+		/// <summary>A control whose value is text: an edit box, label, radio list or drop-down.</summary>
+		private static bool IsValue(Control c)
+		{
+			return c is EditBox || c is Label || c is RadioButtonArray || c is DropDownBox;
+		}
+
 		private static object Value(Control c)
 		{
 			if (c is EditBox) return ((EditBox)c).Text;
 			if (c is Label) return ((Label)c).Text;
 			if (c is RadioButtonArray) return ((RadioButtonArray)c).Value;
 			if (c is DropDownBox) return ((DropDownBox)c).SelectedValue;
-			if (c is Grid) return ((Grid)c).State;
-			if (c is Tree) return ((Tree)c).State;
 			return null;
 		}
 
@@ -326,7 +329,7 @@ namespace Welririx.Core.Application
 		{
 			text = null;
 			if (c.ID == null && !(c is Welririx.UI.Web.Controls.Button)) return false;
-			if (c is EditBox || c is Label || c is RadioButtonArray || c is DropDownBox) text = " = " + Value(c);
+			if (IsValue(c)) text = " = " + Value(c);
 			else if (c is Welririx.UI.Web.Controls.Button) text = " \"" + ((Welririx.UI.Web.Controls.Button)c).Text + "\" -> " + ((Welririx.UI.Web.Controls.Button)c).Handler;
 			else if (c is Tree) text = " -> " + ((Tree)c).Handler;
 			else if (c is UserControlContainer) text = c.Controls.Count == 1 && c.Controls[0] is UserControl ? " shows " + ((UserControl)c.Controls[0]).AppRelativeVirtualPath : "";
@@ -353,7 +356,7 @@ namespace Welririx.Core.Application
 			Control c = applet.Page == null || applet != m_Bound ? null : applet.Page.FindControl(id);
 			if (c is Grid) return ControlState(applet, id, typeof(GridState));
 			if (c is Tree) return ControlState(applet, id, typeof(TreeSelectionState));
-			if (c != null && Describe(c, out id)) return Value(c);
+			if (c != null && IsValue(c)) return Value(c);
 			object value;
 			return applet.Controls.TryGetValue(id, out value) ? value : null;
 		}
