@@ -154,9 +154,8 @@ namespace Welririx.Core.AgencyUtils
             string controlName = GetControlValue(SearchFormControl) as string;
             if (controlName != null)
             {
-                // Spaces are tested on the trimmed name, so leading or trailing spaces pass this
-                // check.
-                if (controlName.Trim().IndexOf(" ") > -1 || controlName.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
+                controlName = controlName.Trim();
+                if (controlName.IndexOf(" ") > -1 || controlName.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
                 {
                     // Do not allow spaces or characters that are not valid in a file name in the control name.
                     string resultMsg = "";
@@ -254,10 +253,7 @@ namespace Welririx.Core.AgencyUtils
         private Result CreateSearchForm(string controlName)
         {
             Result res = Result.Success;
-            // The family's dots are not replaced here, unlike in IsControlNameUnique, so the
-            // stored moniker can differ from the name checked there. Dots are replaced only for
-            // the identity lookup.
-            string moniker = Welririx.Core.ServerApplication.AgencyName + "_" + m_ProductFamily + "_" + controlName;
+            string moniker = Welririx.Core.ServerApplication.AgencyName + "_" + m_ProductFamily.Replace(".", "_") + "_" + controlName;
             string identity = null;
             AgencyConfig.GetIdentityNumberString(HttpContext.Current.Server.MapPath(GetPath()) + "\\bin\\", moniker.Replace(".", "_"), null, ref identity);
 

@@ -645,10 +645,8 @@ namespace Welririx.Core.AgencyUtils
 									m_CompLinkMan.ReuseExtClass = true;
 									foreach (string sb in pageItem.SharedBy)
 									{
-										// Shared pages reuse the extension class. Here the result
-										// is assigned rather than combined, so the last shared
-										// call decides the outcome.
-										theResult = m_CompLinkMan.CreateEnhAgencyApplet
+										// Shared pages reuse the extension class.
+										theResult += m_CompLinkMan.CreateEnhAgencyApplet
 											(classname, dispName, sb, treeNode.ActionNodeId, pageItem, this.Page);
 									}
 								}

@@ -48,7 +48,8 @@ namespace AgencyUtils.Tests
 		public void MissingSelectionBadAndTakenNamesAreRefused()
 		{
 			string root;
-			AgencyRuntime site = Start(out root, "Contoso.PARKING.PermitPagesApplet");
+			// The page is shared: a taken name is refused though the shared page may reuse the class.
+			AgencyRuntime site = Start(out root, "Contoso.PARKING.PermitPagesApplet", "Contoso.PARKING.PermitSearchApplet");
 			site.Click("NextButtonClicked");
 			Assert.Contains("message: Select a record.", site.Describe());
 			site.Node("trComp", "Permit");

@@ -53,5 +53,27 @@ namespace AgencyUtils.Tests
 			Assert.Equal(1, site.LastResult.Code);
 			Assert.Contains("result: 1 urgent: A product family is required.", site.Describe());
 		}
+
+		[Fact]
+		public void DottedFamilyAndPaddedNameGiveTheFilesWritten()
+		{
+			string root;
+			AgencyRuntime site = Site.Start(out root);
+			site.Start(Applet, new object[] { "Forms", "PARKING.SUB" });
+			site.Set("ebFormName", "SubSearch");
+			site.Click("OnNextButtonClicked");
+			Assert.True(File.Exists(Path.Combine(root, "AgencySource", "Forms", "Contoso_PARKING_SUB_SubSearch.ascx")));
+			site.Click("OnClickEditSearchForm");
+			Assert.Contains("SearchFormEditorApplet(\"~/AgencySource/Forms/Contoso_PARKING_SUB_SubSearch.ascx\"", site.Describe());
+			site.Return(new object[0]);
+			site.Click("OnClickCloseButton");
+			Assert.Contains("closed CreateAgencySearchFormApplet: \"Contoso_PARKING_SUB_SubSearch\"", site.Describe());
+
+			site.Start(Applet, new object[] { "Forms", "PARKING" });
+			site.Set("ebFormName", " Padded ");
+			site.Click("OnNextButtonClicked");
+			Assert.Contains("view: /Agency/CreateAgencySearchFormSummary.aspx", site.Describe());
+			Assert.True(File.Exists(Path.Combine(root, "AgencySource", "Forms", "Contoso_PARKING_Padded.ascx")));
+		}
 	}
 }
