@@ -301,9 +301,7 @@ namespace Welririx.Core.AgencyUtils
                         // Pass absolute file path.  This is because the cs code file may not be compiled, yet.
                         // Also, this class was designed to provide as absolute file path.  
                         object[] parms = new object[1] { VContext.Page.Request.ApplicationPath + "/" + tempFilePath };
-                        // The child preview applet's result is not assigned to res, so a failed
-                        // launch still returns Success.
-                        CallChildApplet("Welririx.Core.AgencyUtils.UserControlPreviewApplet", null, parms);
+                        res = CallChildApplet("Welririx.Core.AgencyUtils.UserControlPreviewApplet", null, parms);
                     }
 				}
 			}
@@ -838,9 +836,9 @@ namespace Welririx.Core.AgencyUtils
                     
                     if (table.CommonID.EndsWith("Collection"))
                     {
-                        // Strips from the first "Collection" onward; for example "OrderCollection"
+                        // Strips the trailing "Collection"; for example "OrderCollection"
                         // becomes "Order".
-                        table.CommonID = table.CommonID.Substring(0, table.CommonID.IndexOf("Collection"));
+                        table.CommonID = table.CommonID.Substring(0, table.CommonID.LastIndexOf("Collection"));
                     }
                     res = table.LoadByID();
                     if (res.IsSuccess)

@@ -335,12 +335,15 @@ namespace Welririx.Core.AgencyUtils
 			
 			Table tbl = (Table)ServerApplication.NewComponent("Welririx.MetaData.Table", null, this.CurrentUser);
 			tbl.Key = m_TableKey;
-			tbl.LoadByKey();
+			myResult = tbl.LoadByKey();
 			VisualDelegate loadDelegate = new VisualDelegate("", "Welririx.MetaData.MetaDataWizards.TableContentApplet", null);
 			string loadMethod = "SynchronizeTable";
 			object[] parms = new Object[1];
 			parms[0] = (IComponent)tbl;
-			myResult = CallChildApplet(loadDelegate, loadMethod, parms);
+			if (myResult.IsSuccess && !myResult.IsNoDataFound)
+			{
+				myResult = CallChildApplet(loadDelegate, loadMethod, parms);
+			}
 			if (myResult.IsSuccess)
 			{
 				this.CloseModalView("SynchWindowClosed");
@@ -466,13 +469,13 @@ namespace Welririx.Core.AgencyUtils
 			childComp[0] = Moniker.GetAgencyName(m_ChildMoniker);
 			childComp[1] = Moniker.GetFamilyName(m_ChildMoniker);
 			childComp[2] = Moniker.GetCompName(m_ChildMoniker);
-			// A collection link adds "Collection" to the stored child moniker, and it stays on the
-			// field afterwards.
+			// A collection link adds "Collection" to the child moniker of this link only.
+			string childMoniker = m_ChildMoniker;
 			if (AgencyWizardUtils.IsCollectionLink(VContext.CurrentUser, primaryComp, m_ParentProp, childComp, m_ChildProp, m_TableKey)) 
 			{
-				m_ChildMoniker += "Collection";
+				childMoniker += "Collection";
 			}
-			ComponentLinkGenerator generator = new ComponentLinkGenerator(m_PrimaryCompMon, m_ChildMoniker, m_ChildProp, m_ParentProp);
+			ComponentLinkGenerator generator = new ComponentLinkGenerator(m_PrimaryCompMon, childMoniker, m_ChildProp, m_ParentProp);
 			myResult = generator.CreateAgencyAppletAndControl(m_ClassName, m_RootPath, false, m_CopyLinkMoniker, this.Page);
 			return myResult;
 		}

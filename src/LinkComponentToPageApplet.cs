@@ -424,10 +424,13 @@ namespace Welririx.Core.AgencyUtils
 			// Load the new table
 			ITable theTable = (ITable)ServerApplication.NewComponent("Welririx.MetaData.Table", null, this.CurrentUser);
 			theTable.Key = m_TableKey;
-			theTable.LoadByKey();
+			theResult = theTable.LoadByKey();
 
-			theResult = this.CallChildApplet(new VisualDelegate("", "Welririx.MetaData.MetaDataWizards.TableContentApplet", null),
-				"SynchronizeTable", theTable);
+			if (theResult.IsSuccess && !theResult.IsNoDataFound)
+			{
+				theResult = this.CallChildApplet(new VisualDelegate("", "Welririx.MetaData.MetaDataWizards.TableContentApplet", null),
+					"SynchronizeTable", theTable);
+			}
 
 			if (theResult.IsSuccess)
 			{

@@ -45,9 +45,9 @@ namespace Welririx.Core.AgencyUtils
 			{
 				theResult = base.InitialLoad();
 				string ascxPath = (string)GetStateValue(m_SessionPagePath);
-				// The files are deleted only after SwapView succeeds, so a failed preview leaves
-				// them in place. The .cs file is removed only when the .ascx file existed.
-				theResult = SwapView("UserControlContainer1", ascxPath);
+				// The files are deleted only after the base load and SwapView succeed, so a failed
+				// preview leaves them in place. The .cs file is removed only when the .ascx file existed.
+				theResult += SwapView("UserControlContainer1", ascxPath);
 
 				if(theResult.IsSuccess)
 				{
